@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Routes interstitial and rewarded ad requests to WJUtils and reports their outcomes. It keeps one
@@ -117,11 +116,11 @@ public class AdsManager : MonoBehaviour
         return true;
     }
 
-    public static bool ShowRewardAds(AdsManager.ERewardVideoType type, System.Action onRewardStart, System.Action<bool> onRewardClose, System.Action onOpenMsg, System.Action onCoseMsg)
+    public static bool ShowRewardAds(AdsManager.ERewardVideoType type, System.Action onRewardStart = null, System.Action<bool> closeEvent = null, System.Action onOpenMsg = null, System.Action onCoseMsg = null)
     {
         m_RewardVideoType = type;
         RewardStartHandle = onRewardStart;
-        RewardCloseHandle = onRewardClose;
+        RewardCloseHandle = closeEvent;
         if (Application.internetReachability == NetworkReachability.NotReachable)
         {
             if (onOpenMsg != null)

@@ -20,7 +20,7 @@ public class ApplicationScene : WJApplication
     protected override void SuperOnAwake()
     {
         Debug.unityLogger.logEnabled = false;
-        if (GameSetting.AppPlatform != GameSetting.Platform.Domestic)
+        if (GameSetting.AppPlatform != EPlatform.Domestic)
         {
             GameData.SetUserABTest(false);
         }

@@ -16,7 +16,7 @@ public class ButtonSoundEffect : MonoBehaviour {
             if (!Voice.GetVoice()) return;
             if (type == ButtonType.Nomal)
             {
-                Common.PlaySoundEffect("SFX:button");
+                Common.PlaySoundEffect("Common:button");
             }
         });
     }

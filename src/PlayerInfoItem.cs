@@ -27,7 +27,7 @@ public class PlayerInfoItem : MonoBehaviour {
     /// Subscribes to coin updates. OnDestroy unsubscribes, so each instance must be destroyed
     /// rather than only hidden to stop receiving updates.
     /// </summary>
-    public void Init(UIShop.GotoIAPSource source, System.Action clickCoin, System.Action closeShopOpen, bool click = false) {
+    public void Init(UIShop.GotoIAPSource source = UIShop.GotoIAPSource.None, System.Action clickCoin = null, System.Action closeShopOpen = null, bool click = false) {
         IAPSource = source;
         OnClickCoin = clickCoin;
         OnCloseShopOpen = closeShopOpen;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using GALTEVIO;
 
 /// <summary>
 /// Consent flow with pages 0–3. Page 2 holds the per-purpose toggles and page 3 asks the player to

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using GALTEVIO;
-using UI.Localization;
 
 /// <summary>
 /// Result screen shown after a level ends. Open must run before any button handler, since they read
@@ -69,7 +67,7 @@ public class UIGameOver : UIWindowBase
         b_IsWin = win;
         // The return value is stored in b_IsShowAds for the interstitial shown on this result. Its
         // type, GameWin or GameFail, follows the outcome.
-        b_IsShowAds = AdsManager.ShowInsertAds(b_IsWin ? AdsManager.EInserType.GameWin : AdsManager.EInserType.GameFail);
+        b_IsShowAds = AdsManager.ShowInsertAds(b_IsWin ? AdsManager.EInserType.GameSuccess : AdsManager.EInserType.GameFail);
 
         PlayerInfoItem item = UIManager.CreatPlayerInfoItem(Root_PlayerInfo);
         item.Init();

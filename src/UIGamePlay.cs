@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using GALTEVIO;
 
 /// <summary>
 /// In-level HUD. It counts play time and reports how a level ended: win or fail, replay (2), skip
