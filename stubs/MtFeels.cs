@@ -1,5 +1,6 @@
-// Stand-in for the MtFeels haptics plugin: the device's vibration, printed.
+// Stand-in for the MtFeels haptics plugin: the device's vibration, printed and kept in Sent.
 using System;
+using System.Collections.Generic;
 
 public static class MtFeels
 {
@@ -8,8 +9,11 @@ public static class MtFeels
         IMPACT
     }
 
+    public static readonly List<string> Sent = new List<string>();
+
     public static void Trigger(FeedBack feedBack)
     {
+        Sent.Add("Trigger " + feedBack);
         Console.WriteLine("[MtFeels] Trigger " + feedBack);
     }
 }
