@@ -30,6 +30,8 @@ public abstract class GameTest : IDisposable
         WJUtils.setGDPRAdsConsent(false);
         WJUtils.SetBillingPaid(false);
         WJUtils.Notifications.Clear();
+        WJUtils.NotificationRegistered = false;
+        WJUtils.RatingUrl = null;
         AppsFlyerEventHelper.TrackingStopped = false;
         AppsFlyerEventHelper.Sent.Clear();
         RenveVanHelper.Sent.Clear();
@@ -41,6 +43,8 @@ public abstract class GameTest : IDisposable
         GameSetting.AppPlatform = EPlatform.None;
         GameSetting.IsAudit = false;
         UIMainMenu.IsShowLogo = true;
+        GameData.SetTestModeABType(GameData.GameModeType.Mode_Default);
+        UIGameOver.NextWinType = UIGameOver.WinType.OpenChest;
         AdsManager.Time_Last_InsertAds = -1000f;
     }
 

@@ -112,8 +112,6 @@ public class LevelTests : GameTest
     [Fact]
     public void NotifyAfterLevel2RateAfterLevel4OnceAndTheLastLevelWraps()
     {
-        WJUtils.NotificationRegistered = false;
-        WJUtils.RatingUrl = null;
         int n = LevelSetting.Instance.levels.Length;
         GameData.SetLevelLastPlay(1);
         Boot();
@@ -139,7 +137,6 @@ public class LevelTests : GameTest
     [Fact]
     public void VideoModeOffersOneRewardByDiamondsStoresKeysAndPaysThroughTheAwardShow()
     {
-        UIGameOver.NextWinType = UIGameOver.WinType.OpenChest;
         Boot();
         GameData.SetTestModeABType(GameData.GameModeType.Mode_MoreVideoAds);
         string R(int d, int k)
