@@ -3,6 +3,7 @@
 //   <button name>  taps it          wait N    runs N seconds
 //   win D K        the level's run ends in a win with D diamonds and K keys collected
 //   lose           the level's run ends in a loss
+//   focus off|on   the app loses or regains focus    pause on|off   the app is paused or comes back
 // and prints the screen again after each.
 using System;
 using UnityEngine;
@@ -40,6 +41,12 @@ internal static class Program
                     break;
                 case "lose":
                     GameManager.Instance.LevelOver(false);
+                    break;
+                case "focus":
+                    Host.Focus(words[1] == "on");
+                    break;
+                case "pause":
+                    Host.Pause(words[1] == "on");
                     break;
                 default:
                     if (!Host.Click(words[0]))

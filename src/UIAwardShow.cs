@@ -33,12 +33,12 @@ public class UIAwardShow : UIWindowBase
         RenveVanHelper.Track("getAward", "NoAds");
     }
 
-    // b: show the coin display here, so the granted coins fly from the amount into it (false: granted without it).
-    public void Open(int coin, AwardSource source, bool b = true)
+    // showPlayerInfo: show the coin display here, so the granted coins fly from the amount into it.
+    public void Open(int coin, AwardSource source, bool showPlayerInfo = true)
     {
         ShowAward(Root_Coin);
         Label_Value.text = "+" + coin;
-        if (b)
+        if (showPlayerInfo)
         {
             PlayerInfoItem item = UIManager.CreatPlayerInfoItem(Root_PlayerInfo);
             item.Init(UIShop.GotoIAPSource.None, null, null);
