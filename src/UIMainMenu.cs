@@ -43,7 +43,7 @@ public class UIMainMenu : UIWindowBase
     /// </summary>
     public void CheckGDPRWarning()
     {
-        Obj_GDPRWarning.SetActive(GameData.GetGDPR_EUUser() && (!GameData.GetGDPR_ADS() || !GameData.GetGDPR_Analytics()));
+        Obj_GDPRWarning.SetActive(UIManager.Instance.GDPRTipsNeeded());
     }
 
     public void ButtonEvent_Play()

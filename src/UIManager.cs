@@ -86,10 +86,18 @@ public class UIManager : MonoBehaviour
     /// </summary>
     public void GDPRTipsCheckShow()
     {
-        if (GameData.GetGDPR_EUUser() && (!GameData.GetGDPR_ADS() || !GameData.GetGDPR_Analytics()))
+        if (GDPRTipsNeeded())
         {
             OpenWindow<UIGDPRTips>(EUIName.GDPRTips);
         }
+    }
+
+    /// <summary>
+    /// The tip's condition: an EU user who withheld ads or analytics consent.
+    /// </summary>
+    internal bool GDPRTipsNeeded()
+    {
+        return GameData.GetGDPR_EUUser() && (!GameData.GetGDPR_ADS() || !GameData.GetGDPR_Analytics());
     }
 
     public static PlayerInfoItem CreatPlayerInfoItem(Transform parent)
