@@ -20,24 +20,18 @@ namespace UnityEngine
         public float length;
     }
 
+    /// <summary>Nothing is drawn, so playing a clip changes no state the scripts read.</summary>
     public class Animation : Behaviour
     {
         public AnimationClip clip;
-        internal string m_Playing;
 
         public bool Play()
         {
-            if (clip == null)
-            {
-                return false;
-            }
-            m_Playing = clip.name;
-            return true;
+            return clip != null;
         }
 
         public bool Play(string animation)
         {
-            m_Playing = animation;
             return true;
         }
     }
