@@ -36,7 +36,7 @@ public class WheelTests : GameTest
         Assert.Contains("Track spinResult 2 0 0 " + s.Key, RenveVanHelper.Sent);
         Tap("Btn_Close");
         Assert.DoesNotContain("[Btn_Continue]", Host.Screen());
-        Host.Run(2);
+        Host.Run(2.1f);
         Assert.Contains("[Btn_Continue]", Host.Screen());
         Assert.Contains("[Btn_Return]", Host.Screen());
         Assert.Equal(0, W().Root_Turn.eulerAngles.z);
@@ -74,7 +74,7 @@ public class WheelTests : GameTest
         foreach (var b in new[] { "Btn_Continue", "Btn_Return" })
         {
             Open(false);
-            Host.Run(2);
+            Host.Run(2.1f);
             int i = GameManager.Instance.m_CurrentLevel.Index;
             Tap(b);
             Assert.Equal(i + 1, GameManager.Instance.m_CurrentLevel.Index);

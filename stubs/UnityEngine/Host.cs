@@ -211,7 +211,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Destroys every object of the scene and drops what is pending: a fresh start for tests.</summary>
+        /// <summary>Destroys every object of the scene, drops what is pending and restarts the clock: a fresh start for tests.</summary>
         public static void Reset()
         {
             foreach (GameObject go in s_Objects.ToArray())
@@ -227,6 +227,7 @@ namespace UnityEngine
             s_Destroys.Clear();
             Played.Clear();
             Time.timeScale = 1f;
+            Time.time = Time.realtimeSinceStartup = 0f;
         }
         #endregion
 
