@@ -19,7 +19,7 @@ public class ShowSkinControl : MonoBehaviour {
         if (m_root.GetComponentInChildren<MeshRenderer>() == null) {
             m_root.gameObject.SetActive(false);
         }
-        m_root.GetComponentInChildren<Animation>().Play("UIShop_SkinShow_Out");
+        m_root.GetComponentInChildren<Animation>(true).Play("UIShop_SkinShow_Out");
         Destroy(m_root.gameObject, 0.5f);
 
         m_root = Instantiate<Transform>(RootBall, transform);

@@ -195,11 +195,14 @@ namespace UnityEngine
             return found.Count > 0 ? found[0] : default(T);
         }
 
-        /// <summary>Depth first: the object itself, then its children that are active (or all, with includeInactive).</summary>
+        /// <summary>Depth first: the object itself, then its children, each only while active in the hierarchy (or all, with includeInactive).</summary>
         public List<T> GetComponentsInChildren<T>(bool includeInactive = false)
         {
             List<T> list = new List<T>();
-            Collect(this, list, includeInactive);
+            if (includeInactive || activeInHierarchy)
+            {
+                Collect(this, list, includeInactive);
+            }
             return list;
         }
 
