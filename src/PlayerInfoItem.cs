@@ -70,7 +70,7 @@ public class PlayerInfoItem : MonoBehaviour {
 
     private void UpdateCoin(int num, Vector3? startPos) {
         // An inactive object cannot start coroutines, so the label is set directly.
-        if (!gameObject.activeSelf) {
+        if (!gameObject.activeInHierarchy) {
             Label_Coin.text = string.Empty + num;
             return;
         }

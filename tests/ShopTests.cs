@@ -30,6 +30,10 @@ public class ShopTests : GameTest
         p.gameObject.SetActive(false);
         GameData.SetCoin(5, null);
         Assert.Equal("115", p.Label_Coin.text);
+        p.gameObject.SetActive(true);
+        p.transform.parent.gameObject.SetActive(false);
+        GameData.SetCoin(5, null);
+        Assert.Equal("120", p.Label_Coin.text);
     }
 
     [Fact]
