@@ -99,10 +99,10 @@ public class PlayerInfoItem : MonoBehaviour {
                     Root_CoinAnime.InverseTransformPoint(Im_Coin.transform.position));
                 creatCoinInterval = 0.1f;
             }
-            // Counting down by fixedDeltaTime per frame makes the real duration depend on the
+            // Counting down by the frame's time keeps the count at its duration whatever the
             // frame rate.
-            duration -= Time.fixedDeltaTime;
-            creatCoinInterval -= Time.fixedDeltaTime;
+            duration -= Time.deltaTime;
+            creatCoinInterval -= Time.deltaTime;
             return duration > 0f;
         });
         Label_Coin.text = string.Empty + newNum;
