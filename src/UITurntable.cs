@@ -72,7 +72,7 @@ public class UITurntable : UIWindowBase {
         var award = List_Award.ToArray();
         List_Award.Clear();
         foreach (var config in award) {
-            List_Award.Insert(UnityEngine.Random.Range(0, List_Award.Count), config);
+            List_Award.Insert(UnityEngine.Random.Range(0, List_Award.Count + 1), config);
         }
 
         // The slot index here is also the wheel position, so m_AwardItems must hold at least as
