@@ -57,10 +57,11 @@ public class BackgroundManager : MonoBehaviour
         yield return new WaitWhile(() =>
         {
             // The alpha goes from 0 to 1 over 0.5 s. The predicate runs each frame, and the last
-            // frame before it ends may leave the alpha just under 1.
+            // frame before it ends may leave the alpha just under 1, so the end sets it to 1.
             tweenBg.color = Color.Lerp(cAlpha0, Color.white, 1 - (duration / 0.5f));
             duration -= Time.deltaTime;
             return duration > 0;
         });
+        tweenBg.color = Color.white;
     }
 }
