@@ -243,9 +243,9 @@ public class UIGameOver : UIWindowBase
     {
         yield return new WaitForSeconds(delay);
 
-        // Each slot from m_PreOwnKey to the end is visited. Only slots below the new total become
-        // visible, yet every visited slot, even one left hidden, spawns an effect.
-        for (int i = m_PreOwnKey; i < Im_Key.Length; i++)
+        // Each slot from m_PreOwnKey up to the new total is shown and spawns an effect; the slots
+        // past it stay hidden as Open left them.
+        for (int i = m_PreOwnKey; i < Im_Key.Length && i < GameData.GetOwnKey(); i++)
         {
             Im_Key[i].gameObject.SetActive(i < GameData.GetOwnKey());
 
