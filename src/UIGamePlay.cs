@@ -95,6 +95,7 @@ public class UIGamePlay : UIWindowBase
             return;
         }
         this.b_IsLevelInit = true;
+        m_PlayTime = 0;
 
         ActiveReplayButton(false);
 
