@@ -34,12 +34,12 @@ public class PlayerInfoItem : MonoBehaviour {
 
         GameData.OnCoinUpdate += UpdateCoin;
 
-        Btn_Coin.GetComponent<Button>().interactable = click;
+        Btn_Coin.interactable = click;
         Im_Add.gameObject.SetActive(click);
         // audit版本关闭金币跳转逻辑
 
         if (Common.IsAuditPackage()) {
-            Btn_Coin.GetComponent<Button>().interactable = false;
+            Btn_Coin.interactable = false;
         }
         InitInfo();
     }
