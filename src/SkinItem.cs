@@ -51,9 +51,9 @@ public class SkinItem : MonoBehaviour {
 
         // 如果已经拥有
         if (SkinManager.Instance.CheckOwnSkin(m_Config)) {
-            bool b = GameData.GetSkinUse() == m_Config.Key;
-            IsUse = b;
-            IsSelect = b;
+            bool inUse = GameData.GetSkinUse() == m_Config.Key;
+            IsUse = inUse;
+            IsSelect = inUse;
             Im_Mask.gameObject.SetActive(false);
             SkinData data = SkinManager.Instance.GetSkinData(m_Config.Key);
             // Timed skins show a countdown to the stored Unix timestamp.
@@ -63,9 +63,8 @@ public class SkinItem : MonoBehaviour {
             }
         }
         else {
-            bool b = false;
-            IsUse = b;
-            IsSelect = b;
+            IsUse = false;
+            IsSelect = false;
             Im_Mask.gameObject.SetActive(true);
         }
     }
