@@ -89,11 +89,11 @@ public class UIGDPR : UIWindowBase
         // If analytics was allowed before, the choice is tracked before it is saved. If it is only
         // being enabled now, it is tracked after saving. If analytics stays off, nothing is
         // tracked.
-        bool t_FirstGD = GameData.GetGDPR_Analytics();
-        if (t_FirstGD) TrackGDPR();
+        bool analyticsWasAllowed = GameData.GetGDPR_Analytics();
+        if (analyticsWasAllowed) TrackGDPR();
         GameData.SetGDPR_ADS(_bAllowAds);
         GameData.SetGDPR_Analytics(_bAllowAnalytics);
-        if (!t_FirstGD && _bAllowAnalytics)TrackGDPR();
+        if (!analyticsWasAllowed && _bAllowAnalytics)TrackGDPR();
 
         // Runs only after both flags are saved, so the new consent takes effect.
         GameData.InitGDPRState();
