@@ -185,12 +185,7 @@ public class UITurntable : UIWindowBase {
                 mtGetSkin = award.Skin.Key;
                 break;
         }
-        RenveVanHelper.Track("spinResult", new object[] {
-            mtAwardType,
-            b_IsOnceMore ? 1 : 0,
-            mtGetCoin,
-            mtGetSkin
-        });
+        RenveVanHelper.Track("spinResult", mtAwardType, b_IsOnceMore ? 1 : 0, mtGetCoin, mtGetSkin);
         UIManager.Instance.CloseAllWindow();
         UIManager.Instance.OpenWindow<UIAwardShow>(EUIName.AwardShow, (win) => {
             switch (award.AwardType) {
@@ -221,9 +216,9 @@ public class UITurntable : UIWindowBase {
 
     public void ButtonEvent_Turn() {
         AdsManager.ShowRewardAds(AdsManager.ERewardVideoType.TurntableTurnMore,
-            closeEvent: (s) => {
+            closeEvent: (success) => {
                 // Only a completed ad grants the extra spin.
-                if (s) {
+                if (success) {
                     Spin(true);
                 }
             });
@@ -250,7 +245,7 @@ public class UITurntable : UIWindowBase {
         // centre, which matches the 60-degree step used in Spin.
         float angle = -60f;
         for (int i = 0; i < m_AwardItems.Length; i++) {
-            m_AwardItems[i].transform.RotateAround(Root_Turn.transform.position, Vector3.forward, i * angle);
+            m_AwardItems[i].transform.RotateAround(Root_Turn.position, Vector3.forward, i * angle);
         }
     }
 }
