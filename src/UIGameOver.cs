@@ -66,7 +66,7 @@ public class UIGameOver : UIWindowBase
     {
         b_IsWin = win;
         // The return value is stored in b_IsShowAds for the interstitial shown on this result. Its
-        // type, GameWin or GameFail, follows the outcome.
+        // type, GameSuccess or GameFail, follows the outcome.
         b_IsShowAds = AdsManager.ShowInsertAds(b_IsWin ? AdsManager.EInserType.GameSuccess : AdsManager.EInserType.GameFail);
 
         PlayerInfoItem item = UIManager.CreatPlayerInfoItem(Root_PlayerInfo);
@@ -281,9 +281,9 @@ public class UIGameOver : UIWindowBase
     private static void UpdataCurrentWinType(WinType nowType)
     {
         int next = 1 + (int)nowType;
-        if (next > 2)
+        if (next > (int)WinType.Turntable)
         {
-            next = 1;
+            next = (int)WinType.OpenChest;
         }
 
         NextWinType = (WinType)next;
@@ -423,10 +423,10 @@ public class UIGameOver : UIWindowBase
             {
                 if (success)
                 {
-                    this.Root_Win.gameObject.SetActive(false);
-                    this.Root_Lose.gameObject.SetActive(false);
-                    this.Root_Top.gameObject.SetActive(false);
-                    this.Root_Bottom.gameObject.SetActive(false);
+                    this.Root_Win.SetActive(false);
+                    this.Root_Lose.SetActive(false);
+                    this.Root_Top.SetActive(false);
+                    this.Root_Bottom.SetActive(false);
 
                     Animation anim = this.m_Chest.GetComponentInChildren<Animation>();
 
