@@ -501,9 +501,8 @@ public class GameData
                 // than 6 characters or not hex. Example: "00000F" gives 15, and 15 % 5 = 0.
                 uid = uid.Substring(uid.Length - 6, 6);
                 int seed = System.Convert.ToInt32(uid, 16);
-                int count = AB_GROUP_PART;
-                seed = count > 0 ? seed % count : 0;
-                Debug.Log("##########AB Test uid New User===========modulo=" + count);
+                seed = AB_GROUP_PART > 0 ? seed % AB_GROUP_PART : 0;
+                Debug.Log("##########AB Test uid New User===========modulo=" + AB_GROUP_PART);
                 // Modulo 5 gives residues 0-4: four fifths get Default and one fifth gets
                 // MoreVideoAds. The default branch cannot be reached while AB_GROUP_PART is 5.
                 switch (seed)
